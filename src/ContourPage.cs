@@ -322,7 +322,7 @@ public sealed class ContourPage
         };
         _colorBtnText = new TextBlock
         {
-            Text = T("btn.color"),
+            Text = T("btn.colorOn"),
             FontSize = 11.5,
             Foreground = B(Colors.White)
         };
