@@ -79,7 +79,7 @@ public sealed class PageTests
         (byte r, byte g, byte b) = TerrainAnalyzer.ColorForHeight(page.View.Field.SampleSmooth(u, v), 0, 0);
 
         Assert.Equal(Color.FromRgb(r, g, b), page.PixelAt(p));
-        page.View.Colored = false;
+        page.Click((Border)page.TextBlock("No colour").Parent!);
         Assert.Equal(Color.Parse("#F3F0E6"), page.PixelAt(p));
     }
 }
