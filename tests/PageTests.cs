@@ -1,5 +1,6 @@
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Layout;
 using Avalonia.Media;
 
 namespace QuabeTec.ContourMap.Tests;
@@ -30,6 +31,8 @@ public sealed class PageTests
     public void Hover_ReadsOutTheMapAndTheReliefAndLeavingClearsIt()
     {
         OpenPage page = new();
+        // The plateau's lowest point is 250 m, so relative height differs from elevation.
+        page.Click(page.Find<Button>(b => TerrainKind.Plateau.Equals(b.Tag)));
         TerrainField field = page.View.Field;
         TextBlock readout = page.TextBlock(DefaultTexts.En["footer.hint"]);
         string Expected(double u, double v) =>
@@ -38,7 +41,7 @@ public sealed class PageTests
         page.MoveTo(page.OverMap(0.5, 0.8));
         Assert.Equal(Expected(0.5, 0.8), readout.Text);
         string name = DefaultTexts.En["feature." + TerrainAnalyzer.Classify(field, 0.5, 0.8).ToString().ToLowerInvariant()];
-        page.TextBlock(name);
+        Assert.Equal(name, page.Find<TextBlock>(t => t.HorizontalAlignment == HorizontalAlignment.Right).Text);
 
         page.MoveTo(page.OverRelief(0.25, 0.5));
         Assert.Equal(Expected(0.25, 0.5), readout.Text);
