@@ -15,15 +15,14 @@ public sealed class PageTests
     {
         OpenPage page = new();
         TerrainField mountain = page.View.Field;
-        Button Tab(TerrainKind kind) => page.Find<Button>(b => kind.Equals(b.Tag));
 
-        page.Click(Tab(TerrainKind.Hill));
+        page.Click(page.Tab(TerrainKind.Hill));
         Assert.Equal(TerrainKind.Hill, page.View.Field.Kind);
         Assert.Equal(10f, page.View.Field.EffectiveInterval);
         foreach (TerrainKind kind in Enum.GetValues<TerrainKind>())
-            Assert.Equal(kind == TerrainKind.Hill, ((ISolidColorBrush)Tab(kind).Background!).Color == Accent);
+            Assert.Equal(kind == TerrainKind.Hill, ((ISolidColorBrush)page.Tab(kind).Background!).Color == Accent);
 
-        page.Click(Tab(TerrainKind.Mountain));
+        page.Click(page.Tab(TerrainKind.Mountain));
         Assert.Same(mountain, page.View.Field);
     }
 
@@ -32,7 +31,7 @@ public sealed class PageTests
     {
         OpenPage page = new();
         // The plateau's lowest point is 250 m, so relative height differs from elevation.
-        page.Click(page.Find<Button>(b => TerrainKind.Plateau.Equals(b.Tag)));
+        page.Click(page.Tab(TerrainKind.Plateau));
         TerrainField field = page.View.Field;
         TextBlock readout = page.TextBlock(DefaultTexts.En["footer.hint"]);
         string Expected(double u, double v) =>

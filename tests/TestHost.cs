@@ -60,6 +60,9 @@ public sealed class OpenPage
 
     public TextBlock TextBlock(string text) => Find<TextBlock>(t => t.Text == text);
 
+    /// <summary>The header's tab for a terrain kind, found by the kind it carries as its Tag.</summary>
+    public Button Tab(TerrainKind kind) => Find<Button>(b => kind.Equals(b.Tag));
+
     public void Click(Control control)
     {
         Point p = control.TranslatePoint(new(control.Bounds.Width / 2, control.Bounds.Height / 2), Window)!.Value;
