@@ -465,9 +465,9 @@ public sealed class TerrainField
     static double Lerp(double a, double b, double t) => a + (b - a) * Math.Clamp(double.IsNaN(t) ? 0.5 : t, 0, 1);
 
     /// <summary>
-    /// Greedy chaining that only grows the tail; a chain started in the middle of a line is not
-    /// extended backward, so one contour can come out in pieces. Cost is quadratic in segment
-    /// count.
+    /// Greedy chaining that grows the tail, then reverses the chain and grows its other end the
+    /// same way, so that a chain started in the middle of a line still comes out whole. Cost is
+    /// quadratic in segment count.
     /// </summary>
     static List<List<(double U, double V)>> Chain(List<(double A, double B, double C, double D)> segs)
     {
@@ -483,6 +483,7 @@ public sealed class TerrainField
             };
             // 尾端延长
             var extended = true;
+            var reversed = false;
             while (extended)
             {
                 extended = false;
@@ -506,6 +507,8 @@ public sealed class TerrainField
                         break;
                     }
                 }
+                // 尾端接不上时，反转链条，从首端继续延长
+                if (!extended && !reversed) { chain.Reverse(); reversed = extended = true; }
             }
             // Chains with fewer than 4 points, that is under 3 segments, are dropped to suppress
             // tiny loops and fragments.

@@ -34,6 +34,19 @@ public sealed class TerrainTests
     }
 
     [Fact]
+    public void ExtractContour_GivesALineMetAtItsTopAsOneChain()
+    {
+        // A gentle arch, highest in the middle, so the row scan meets the line first at its top.
+        TerrainField field = new(TerrainKind.Plain, 192);
+        for (int y = 0; y < 192; y++)
+            for (int x = 0; x < 192; x++)
+                field.Heights[y, x] = y - (float)((x - 95.5) * (x - 95.5) / 1000);
+
+        var chain = Assert.Single(field.ExtractContour(20.3f));
+        Assert.Equal([0.0, 1.0], new[] { chain[0].U, chain[^1].U }.Order());
+    }
+
+    [Fact]
     public void Sampling_ClampsOutsideTheMapAndInterpolatesBetweenNodes()
     {
         float[,] h = Mountain.Heights;
