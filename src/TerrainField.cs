@@ -285,8 +285,9 @@ public sealed class TerrainField
 
     public TerrainFeature TagAt(double u, double v)
     {
-        // The first matching tag wins, so overlapping circles resolve in list order. Tag
-        // coordinates are fixed for every kind, not just mountains.
+        // The first matching tag wins, so overlapping circles resolve in list order. The tags
+        // are the mountain's own features, so they answer on the Mountain field only.
+        if (Kind != TerrainKind.Mountain) return TerrainFeature.None;
         foreach (var t in Tags)
         {
             var du = u - t.U;

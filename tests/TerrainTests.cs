@@ -75,9 +75,11 @@ public sealed class TerrainTests
     [Fact]
     public void Classify_TagsWinThenCliffPeakAndSaddle()
     {
-        // The plain is gentle everywhere, so only a hand-placed tag can name a feature on it.
+        // The hand-placed tags are the mountain's: the plain, gentle everywhere, has no cliff
+        // at the cliff tag's point.
         TerrainField plain = new(TerrainKind.Plain, 192);
-        Assert.Equal(TerrainFeature.Valley, TerrainAnalyzer.Classify(plain, 0.50, 0.22));
+        Assert.Equal(TerrainFeature.Cliff, TerrainAnalyzer.Classify(Mountain, 0.90, 0.45));
+        Assert.NotEqual(TerrainFeature.Cliff, TerrainAnalyzer.Classify(plain, 0.90, 0.45));
         Assert.Equal(TerrainFeature.Slope, TerrainAnalyzer.Classify(plain, 0.50, 0.90));
 
         // Points outside every tag: the top edge of the eastern cliff, the second summit the
