@@ -172,9 +172,10 @@ public sealed class TerrainField
                 // 外围边沿处让凹谷下沉，凸显盆地轮廓
                 var angular = Math.Abs(Math.Atan2(dy, dx) - 0.5);
                 // Atan2 is measured from the u axis, so this cuts a notch only in a wedge about
-                // 0.35 rad either side of 0.5 rad, fading to nothing at the rim where r reaches 1.
+                // 0.35 rad either side of 0.5 rad, deepening from nothing at the centre to full
+                // depth at the rim where r reaches 1.
                 if (angular < 0.35)
-                    h -= 320 * (1 - angular / 0.35) * (1 - Math.Clamp(r, 0, 1));
+                    h -= 320 * (1 - angular / 0.35) * Math.Clamp(r, 0, 1);
                 h += 14 * Math.Sin(u * 7.3) * Math.Cos(v * 6.1);
                 var hf = (float)Math.Max(0, h);
                 Heights[y, x] = hf;

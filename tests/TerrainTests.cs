@@ -91,6 +91,20 @@ public sealed class TerrainTests
     }
 
     [Fact]
+    public void Basin_IsFlatAtItsCentreAndNotchedAtItsRim()
+    {
+        TerrainField basin = new(TerrainKind.Basin, 192);
+        for (int y = 0; y < 192; y++)
+            for (int x = 0; x < 192; x++)
+                if (Math.Sqrt(Math.Pow(x / 191.0 - 0.5, 2) + Math.Pow(y / 191.0 - 0.5, 2)) * 2 < 0.1)
+                    Assert.InRange(basin.Heights[y, x], 100f, 220f);
+
+        // The notch opens on the bearing 0.5 rad from the u axis; the rim across stays whole.
+        (double du, double dv) = (0.5 * Math.Cos(0.5), 0.5 * Math.Sin(0.5));
+        Assert.True(basin.SampleSmooth(0.5 + du, 0.5 + dv) < basin.SampleSmooth(0.5 - du, 0.5 - dv) - 200);
+    }
+
+    [Fact]
     public void TintAndBandName_ChangeAtTheSameHeights()
     {
         var previous = (Colour: TerrainAnalyzer.ColorForHeight(-1f, 0, 0), Name: TerrainAnalyzer.BandName(-1f));
