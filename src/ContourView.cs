@@ -450,8 +450,8 @@ public sealed partial class ContourView : Control
         }
         Text(dc, T("profile.title"), r.X + 6, r.Y + 3, 9, Color.Parse("#2A3446"), bold: true, TextAlignment.Left);
 
-        double px = r.X + r.Width / 2;
-        dc.DrawLine(new Pen(new SolidColorBrush(Color.Parse("#2A3446")), 1.2, DashStyle.Dash), new Point(px, mapRect.Y), new Point(px, r.Y));
+        double py = mapRect.Y + mapRect.Height / 2;
+        dc.DrawLine(new Pen(new SolidColorBrush(Color.Parse("#2A3446")), 1.2, DashStyle.Dash), new Point(mapRect.X, py), new Point(mapRect.Right, py));
     }
 
     private void DrawNorthArrow(DrawingContext dc, Rect r)

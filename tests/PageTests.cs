@@ -42,10 +42,11 @@ public sealed class PageTests
         string name = DefaultTexts.En["feature." + TerrainAnalyzer.Classify(field, 0.5, 0.8).ToString().ToLowerInvariant()];
         Assert.Equal(name, page.Find<TextBlock>(t => t.HorizontalAlignment == HorizontalAlignment.Right).Text);
 
-        page.MoveTo(page.OverRelief(0.25, 0.5));
-        Assert.Equal(Expected(0.25, 0.5), readout.Text);
-        // The relief's hover shows on the map too, as a crosshair right across it.
-        Point onCrosshair = page.OverMap(0.75, 0.5);
+        page.MoveTo(page.OverRelief(0.25, 0.4));
+        Assert.Equal(Expected(0.25, 0.4), readout.Text);
+        // The relief's hover shows on the map too, as a crosshair right across it, off the
+        // dashed section line at v = 0.5.
+        Point onCrosshair = page.OverMap(0.75, 0.4);
         Assert.True(IsAccent(page.PixelAt(onCrosshair)));
 
         page.MoveTo(new(600, 755));
