@@ -73,15 +73,20 @@ public sealed class PageTests
     }
 
     [AvaloniaFact]
-    public void Drawing_TintsTheContourMapByHeightOnlyWhileColoured()
+    public void Drawing_TintsTheContourMapAndItsLegendAlikeByHeightOnlyWhileColoured()
     {
         OpenPage page = new();
         // The centre of fill cell (60, 84) of 96, where no contour, label or marker passes.
         (double u, double v) = (60.5 / 96, 84.5 / 96);
         Point p = page.OverMap(u, v);
-        (byte r, byte g, byte b) = TerrainAnalyzer.ColorForHeight(page.View.Field.SampleSmooth(u, v), 0, 0);
+        float h = page.View.Field.SampleSmooth(u, v);
+        (byte r, byte g, byte b) = TerrainAnalyzer.ColorForHeight(h, 0, 0);
 
         Assert.Equal(Color.FromRgb(r, g, b), page.PixelAt(p));
+        // The mountain spans 0 to about 1320 m, yet its legend's swatch for that 200 m band, in
+        // the box at the map's bottom right corner, shows the same tint.
+        Point corner = page.OverMap(1, 1);
+        Assert.Equal(Color.FromRgb(r, g, b), page.PixelAt(new(corner.X - 62, corner.Y - 108.5 + 11 * (int)(h / 200))));
         page.Click((Border)page.TextBlock("No colour").Parent!);
         Assert.Equal(Color.Parse("#F3F0E6"), page.PixelAt(p));
     }
