@@ -310,14 +310,14 @@ public sealed class TerrainField
                 // Only nodes at 55% of the top height or more qualify; on the plateau, the flat
                 // top yields many entries.
                 if (h < MaxHeight * 0.55) continue;
-                var islocalMax = true;
-                for (var j = -4; j <= 4 && islocalMax; j += 4)
+                var isLocalMax = true;
+                for (var j = -4; j <= 4 && isLocalMax; j += 4)
                     for (var i = -4; i <= 4; i += 4)
                     {
                         if (i == 0 && j == 0) continue;
-                        if (Heights[gy + j, gx + i] > h) { islocalMax = false; break; }
+                        if (Heights[gy + j, gx + i] > h) { isLocalMax = false; break; }
                     }
-                if (islocalMax) Peaks.Add((u, v, h));
+                if (isLocalMax) Peaks.Add((u, v, h));
             }
         // Sorted by height, highest first; the river starts from Peaks[0].
         Peaks.Sort((a, b) => b.H.CompareTo(a.H));
@@ -326,10 +326,8 @@ public sealed class TerrainField
         for (var gy = 3; gy < Size - 3; gy += 3)
             for (var gx = 3; gx < Size - 3; gx += 3)
             {
-                // Here v holds the column and u the row; the pair added is (v, u), which is
-                // (column, row) in the same order as u, v elsewhere.
-                var v = gx / (double)(Size - 1);
-                var u = gy / (double)(Size - 1);
+                var u = gx / (double)(Size - 1);
+                var v = gy / (double)(Size - 1);
                 var dU = 0.004;
                 // Divides a 4-node difference by 2·0.004·(Size - 1) rather than by 4 cells, so
                 // this is not the same scale as the analyzer's gradient; 0.11 is tuned to this
@@ -337,7 +335,7 @@ public sealed class TerrainField
                 var gu = (Heights[gy, gx + 2] - Heights[gy, gx - 2]) / (2 * dU * (Size - 1)) / 1000.0;
                 var gv = (Heights[gy + 2, gx] - Heights[gy - 2, gx]) / (2 * dU * (Size - 1)) / 1000.0;
                 var m = Math.Sqrt(gu * gu + gv * gv);
-                if (m > 0.11) Cliffs.Add((v, u));
+                if (m > 0.11) Cliffs.Add((u, v));
             }
 
         // 简单的汇流河：从主峰沿最陡方向下滑
@@ -379,13 +377,13 @@ public sealed class TerrainField
     public List<float> ContourLevels()
     {
         var list = new List<float>();
-        var dHi = EffectiveInterval;
+        var interval = EffectiveInterval;
         // Levels run from the first multiple at or above the minimum to the last at or below the
         // maximum, for example 100 m on 120–1430 m gives 200…1400.
-        var top = (float)(Math.Floor(MaxHeight / dHi) * dHi);
-        var bottom = (float)(Math.Ceiling(MinHeight / dHi) * dHi);
+        var top = (float)(Math.Floor(MaxHeight / interval) * interval);
+        var bottom = (float)(Math.Ceiling(MinHeight / interval) * interval);
         // The 0.01 slack keeps the top level despite float rounding in the repeated additions.
-        for (var h = bottom; h <= top + 0.01f; h += dHi) list.Add(h);
+        for (var h = bottom; h <= top + 0.01f; h += interval) list.Add(h);
         list.Sort();
         return list;
     }
@@ -393,10 +391,9 @@ public sealed class TerrainField
     /// <summary>提取指定高度的等高线，返回折线列表。</summary>
     public List<List<(double U, double V)>> ExtractContour(float level)
     {
-        var results = new List<List<(double U, double V)>>();
         var n = Size;
         // 使用 marching squares 逐格提取线段，再串联成折线。
-        var segments = new List<(double A, double B, double C, double D)>();
+        var segments = new List<(double StartU, double StartV, double EndU, double EndV)>();
         for (var gy = 0; gy < n - 1; gy++)
             for (var gx = 0; gx < n - 1; gx++)
             {
@@ -419,34 +416,34 @@ public sealed class TerrainField
 
                 switch (mask)
                 {
-                    case 1: case 14: AddSeg(Xb(), Xa()); break;   // 左 - 上
-                    case 2: case 13: AddSeg(Xa(), Xc()); break;   // 上 - 右
-                    case 3: case 12: AddSeg(Xb(), Xc()); break;   // 左 - 右
-                    case 4: case 11: AddSeg(Xc(), Xd()); break;   // 右 - 下
-                    case 6: case 9: AddSeg(Xa(), Xd()); break;    // 上 - 下
-                    case 7: case 8: AddSeg(Xb(), Xd()); break;    // 左 - 下
+                    case 1: case 14: AddSeg(LeftEdge(), TopEdge()); break;   // 左 - 上
+                    case 2: case 13: AddSeg(TopEdge(), RightEdge()); break;   // 上 - 右
+                    case 3: case 12: AddSeg(LeftEdge(), RightEdge()); break;   // 左 - 右
+                    case 4: case 11: AddSeg(RightEdge(), BottomEdge()); break;   // 右 - 下
+                    case 6: case 9: AddSeg(TopEdge(), BottomEdge()); break;    // 上 - 下
+                    case 7: case 8: AddSeg(LeftEdge(), BottomEdge()); break;    // 左 - 下
                     // Both ambiguous cases are always split the same way, without checking the
                     // cell centre, so diagonal saddles may join either way.
-                    case 5: AddSeg(Xb(), Xa()); AddSeg(Xc(), Xd()); break;
-                    case 10: AddSeg(Xa(), Xc()); AddSeg(Xb(), Xd()); break;
+                    case 5: AddSeg(LeftEdge(), TopEdge()); AddSeg(RightEdge(), BottomEdge()); break;
+                    case 10: AddSeg(TopEdge(), RightEdge()); AddSeg(LeftEdge(), BottomEdge()); break;
                 }
 
-                (double U, double V) Xa()
+                (double U, double V) TopEdge()
                 {
                     var a = (Heights[gy, gx], Heights[gy, gx + 1]);
                     return (Lerp(u0, u1, (level - a.Item1) / (a.Item2 - a.Item1)), v0);
                 }
-                (double U, double V) Xd()
+                (double U, double V) BottomEdge()
                 {
                     var a = (Heights[gy + 1, gx], Heights[gy + 1, gx + 1]);
                     return (Lerp(u0, u1, (level - a.Item1) / (a.Item2 - a.Item1)), v1);
                 }
-                (double U, double V) Xb()
+                (double U, double V) LeftEdge()
                 {
                     var a = (Heights[gy, gx], Heights[gy + 1, gx]);
                     return (u0, Lerp(v0, v1, (level - a.Item1) / (a.Item2 - a.Item1)));
                 }
-                (double U, double V) Xc()
+                (double U, double V) RightEdge()
                 {
                     var a = (Heights[gy, gx + 1], Heights[gy + 1, gx + 1]);
                     return (u1, Lerp(v0, v1, (level - a.Item1) / (a.Item2 - a.Item1)));
@@ -456,8 +453,7 @@ public sealed class TerrainField
                     => segments.Add((a.U, a.V, b.U, b.V));
             }
 
-        results = Chain(segments);
-        return results;
+        return Chain(segments);
     }
 
     /// <summary>
@@ -471,7 +467,7 @@ public sealed class TerrainField
     /// same way, so that a chain started in the middle of a line still comes out whole. Cost is
     /// quadratic in segment count.
     /// </summary>
-    static List<List<(double U, double V)>> Chain(List<(double A, double B, double C, double D)> segs)
+    static List<List<(double U, double V)>> Chain(List<(double StartU, double StartV, double EndU, double EndV)> segs)
     {
         var result = new List<List<(double U, double V)>>();
         var used = new bool[segs.Count];
@@ -481,7 +477,7 @@ public sealed class TerrainField
             used[i] = true;
             var chain = new List<(double U, double V)>
             {
-                (segs[i].A, segs[i].B), (segs[i].C, segs[i].D)
+                (segs[i].StartU, segs[i].StartV), (segs[i].EndU, segs[i].EndV)
             };
             // 尾端延长
             var extended = true;
@@ -494,16 +490,16 @@ public sealed class TerrainField
                 {
                     if (used[j]) continue;
                     var s = segs[j];
-                    if (Near(tail.U, tail.V, s.A, s.B, 0.004))
+                    if (Near(tail.U, tail.V, s.StartU, s.StartV, 0.004))
                     {
-                        chain.Add((s.C, s.D));
+                        chain.Add((s.EndU, s.EndV));
                         used[j] = true;
                         extended = true;
                         break;
                     }
-                    if (Near(tail.U, tail.V, s.C, s.D, 0.004))
+                    if (Near(tail.U, tail.V, s.EndU, s.EndV, 0.004))
                     {
-                        chain.Add((s.A, s.B));
+                        chain.Add((s.StartU, s.StartV));
                         used[j] = true;
                         extended = true;
                         break;
