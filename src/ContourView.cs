@@ -187,11 +187,11 @@ public sealed partial class ContourView : Control
                 float h01 = Field.SampleSmooth(u0, v1);
 
                 (byte R, byte G, byte B) = TerrainAnalyzer.ColorForHeight((h00 + h10 + h11 + h01) / 4f, Field.MinHeight, Field.MaxHeight);
-                // This is the normalized height drop along the quad diagonal from (u0,v0) to
-                // (u1,v1), with the sign flipped. Dividing by at least 1 avoids a divide-by-zero
+                // This is the normalized height rise along the quad diagonal from (u0,v0) to
+                // (u1,v1). Dividing by at least 1 avoids a divide-by-zero
                 // on a flat field. A flat quad gives dh = 0, so shade = 0.78 + 0.21 = 0.99, close
                 // to the base colour.
-                float dh = ((h00 - h11) / Math.Max(1f, Field.MaxHeight - Field.MinHeight)) * -1f;
+                float dh = (h11 - h00) / Math.Max(1f, Field.MaxHeight - Field.MinHeight);
                 double shade = 0.78 + 0.42 * (dh + 0.5);
                 // The clamp keeps steep quads from going black or blowing out. After this the
                 // channel clamp only guards the byte cast.
@@ -254,8 +254,7 @@ public sealed partial class ContourView : Control
 
     private void DrawContourMap(DrawingContext dc, Rect r)
     {
-        Rect FullRect() => r;
-        Rect panelRect = FullRect();
+        Rect panelRect = r;
         Rect mapRect = ContourMapRect(panelRect);
         Rect profileRect = new(panelRect.X, mapRect.Bottom, panelRect.Width, panelRect.Bottom - mapRect.Bottom);
         // From here on, r is the map area only, so P, the overlays and the border all exclude the
@@ -331,8 +330,8 @@ public sealed partial class ContourView : Control
             StreamGeometry river = new();
             using (var ctx = river.Open())
             {
-                ctx.BeginFigure(P(Field.River[0].Item1, Field.River[0].Item2), false);
-                for (int i = 1; i < Field.River.Count; i++) ctx.LineTo(P(Field.River[i].Item1, Field.River[i].Item2));
+                ctx.BeginFigure(P(Field.River[0].U, Field.River[0].V), false);
+                for (int i = 1; i < Field.River.Count; i++) ctx.LineTo(P(Field.River[i].U, Field.River[i].V));
                 ctx.EndFigure(false);
             }
             Pen riverPen = new(new SolidColorBrush(Color.Parse("#2F7FD0")), 2.2) { LineJoin = PenLineJoin.Round, LineCap = PenLineCap.Round };
@@ -406,21 +405,21 @@ public sealed partial class ContourView : Control
         dc.DrawRectangle(null, new Pen(new SolidColorBrush(Color.Parse("#2A3446")), 1.0), r);
 
         // The divisor is floored at 1 so that a field with MaxHeight 0 or below cannot divide by
-        // zero. The y scale runs from height 0 at yTop up to the divisor at yBot, with 16 px
+        // zero. The y scale runs from height 0 at yBottom up to the divisor at yTop, with 16 px
         // headroom above and 18 px below.
-        float minH = MathF.Max(1f, Field.MaxHeight);
-        double yTop = r.Bottom - 18;
-        double yBot = r.Y + 16;
+        float maxH = MathF.Max(1f, Field.MaxHeight);
+        double yBottom = r.Bottom - 18;
+        double yTop = r.Y + 16;
 
         // Grid lines are drawn every 200 m strictly below the maximum. A field with a maximum of
         // 200 or less gets none.
-        for (float hv = 200f; hv < minH; hv += 200f)
+        for (float hv = 200f; hv < maxH; hv += 200f)
         {
-            double y = yTop - (hv / minH) * (yTop - yBot);
+            double y = yBottom - (hv / maxH) * (yBottom - yTop);
             dc.DrawLine(new Pen(new SolidColorBrush(Color.FromArgb(70, 42, 52, 70)), 0.8), new Point(r.X, y), new Point(r.Right, y));
             Text(dc, $"{hv:0}", r.X + 2, y - 8, 7.5, Color.Parse("#5A6B80"), false, TextAlignment.Left);
         }
-        dc.DrawLine(new Pen(new SolidColorBrush(Color.Parse("#2A3446")), 1.2), new Point(r.X, yTop), new Point(r.Right, yTop));
+        dc.DrawLine(new Pen(new SolidColorBrush(Color.Parse("#2A3446")), 1.2), new Point(r.X, yBottom), new Point(r.Right, yBottom));
 
         StreamGeometry profile = new();
         using (var ctx = profile.Open())
@@ -431,7 +430,7 @@ public sealed partial class ContourView : Control
                 // The profile is the horizontal section through the middle row of the field, v =
                 // 0.5, sampled at 161 points including both ends.
                 float h = Field.SampleSmooth(u, 0.5);
-                double y = yTop - (h / minH) * (yTop - yBot);
+                double y = yBottom - (h / maxH) * (yBottom - yTop);
                 double x = r.X + u * r.Width;
                 if (i == 0) ctx.BeginFigure(new Point(x, y), false);
                 else ctx.LineTo(new Point(x, y));
@@ -443,7 +442,7 @@ public sealed partial class ContourView : Control
         foreach (double u in new[] { 0.0, 0.25, 0.5, 0.75, 1.0 })
         {
             float h = Field.SampleSmooth(u, 0.5);
-            double y = yTop - (h / minH) * (yTop - yBot);
+            double y = yBottom - (h / maxH) * (yBottom - yTop);
             double x = r.X + u * r.Width;
             dc.DrawEllipse(new SolidColorBrush(Color.Parse("#B03A2E")), null, new Point(x, y), 3, 3);
             Text(dc, $"{h:0}", x, y - 13, 8, Color.Parse("#8B2E24"), bold: true, TextAlignment.Center);
