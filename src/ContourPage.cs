@@ -111,9 +111,7 @@ public sealed class ContourPage
         // 底部状态条
         Control footer = BuildFooter();
         root.Children.Add(footer);
-        // Sets the row on the last child added, which is the footer added on the previous line;
-        // adding another child between them would move a different control.
-        Grid.SetRow(root.Children[^1], 2);
+        Grid.SetRow(footer, 2);
 
         return root;
     }
@@ -199,7 +197,7 @@ public sealed class ContourPage
             _view?.SetField(_field);
             // Restyling walks sibling buttons and matches them by their Tag, so only buttons in
             // the same panel that carry a TerrainKind tag change; other children are skipped.
-            StackPanel? parent = ((b.Parent as StackPanel));
+            StackPanel? parent = b.Parent as StackPanel;
             if (parent != null)
                 foreach (Control c in parent.Children)
                     if (c is Button bb && bb.Tag is TerrainKind tk)

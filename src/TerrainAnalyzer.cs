@@ -16,8 +16,6 @@ public static class TerrainAnalyzer
         var tag = field.TagAt(u, v);
         if (tag != TerrainFeature.None) return tag;
 
-        // The result is discarded; this sample has no effect on the classification.
-        field.SampleSmooth(u, v);
         var (gu, gv) = Gradient(field, u, v);
 
         var mag = Math.Sqrt(gu * gu + gv * gv);
