@@ -430,23 +430,19 @@ public sealed class TerrainField
 
                 (double U, double V) TopEdge()
                 {
-                    var a = (Heights[gy, gx], Heights[gy, gx + 1]);
-                    return (Lerp(u0, u1, (level - a.Item1) / (a.Item2 - a.Item1)), v0);
+                    return (Lerp(u0, u1, (level - h00) / (h10 - h00)), v0);
                 }
                 (double U, double V) BottomEdge()
                 {
-                    var a = (Heights[gy + 1, gx], Heights[gy + 1, gx + 1]);
-                    return (Lerp(u0, u1, (level - a.Item1) / (a.Item2 - a.Item1)), v1);
+                    return (Lerp(u0, u1, (level - h01) / (h11 - h01)), v1);
                 }
                 (double U, double V) LeftEdge()
                 {
-                    var a = (Heights[gy, gx], Heights[gy + 1, gx]);
-                    return (u0, Lerp(v0, v1, (level - a.Item1) / (a.Item2 - a.Item1)));
+                    return (u0, Lerp(v0, v1, (level - h00) / (h01 - h00)));
                 }
                 (double U, double V) RightEdge()
                 {
-                    var a = (Heights[gy, gx + 1], Heights[gy + 1, gx + 1]);
-                    return (u1, Lerp(v0, v1, (level - a.Item1) / (a.Item2 - a.Item1)));
+                    return (u1, Lerp(v0, v1, (level - h10) / (h11 - h10)));
                 }
 
                 void AddSeg((double U, double V) a, (double U, double V) b)
