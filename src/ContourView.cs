@@ -11,7 +11,7 @@ namespace QuabeTec.ContourMap;
 /// <summary>Custom drawing surface: isometric height surface + planar contour map.</summary>
 public sealed partial class ContourView : Control
 {
-    private readonly List<(float Level, List<List<(double X, double Y)>> Segments)> _contours = new();
+    private readonly List<(float Level, List<List<(double U, double V)>> Segments)> _contours = new();
     private List<float> _levels = new();
     public Func<string, string> T { get; set; } = static k => k;
     public TerrainField Field { get; private set; }
@@ -283,7 +283,7 @@ public sealed partial class ContourView : Control
 
         if (_showContours)
         {
-            foreach ((float level, List<List<(double X, double Y)>> segments) in _contours)
+            foreach ((float level, List<List<(double U, double V)>> segments) in _contours)
             {
                 // Every level that is a multiple of 500 is an index contour: 1500 qualifies, 1450
                 // does not. The 0.5 tolerance absorbs float error in the levels.
@@ -295,8 +295,8 @@ public sealed partial class ContourView : Control
                     StreamGeometry path = new();
                     using (var ctx = path.Open())
                     {
-                        ctx.BeginFigure(P(seg[0].X, seg[0].Y), false);
-                        for (int k = 1; k < seg.Count; k++) ctx.LineTo(P(seg[k].X, seg[k].Y));
+                        ctx.BeginFigure(P(seg[0].U, seg[0].V), false);
+                        for (int k = 1; k < seg.Count; k++) ctx.LineTo(P(seg[k].U, seg[k].V));
                         ctx.EndFigure(false);
                     }
                     dc.DrawGeometry(null, pen, path);
@@ -306,7 +306,7 @@ public sealed partial class ContourView : Control
 
         if (_showLabels)
         {
-            foreach ((float level, List<List<(double X, double Y)>> segments) in _contours)
+            foreach ((float level, List<List<(double U, double V)>> segments) in _contours)
             {
                 // Labels go only on index levels, using the same 500 m rule as the heavier pen
                 // above.
@@ -318,7 +318,7 @@ public sealed partial class ContourView : Control
                     // side edge.
                     if (seg.Count < 12) continue;
                     var mid = seg[seg.Count / 2];
-                    Point lp = P(mid.X, mid.Y);
+                    Point lp = P(mid.U, mid.V);
                     if (lp.X >= r.X + 16 && lp.X <= r.Right - 16)
                         Text(dc, $"{(int)level}", lp.X, lp.Y - 7, 9.5, CContourIndex, bold: true, TextAlignment.Center);
                 }
